@@ -55,6 +55,16 @@ namespace BrateMex
 			InitializeComponent();
 		}
 
+		internal UI_Message(UI_MessageInfo param_MessageInfo) : this()
+		{
+			gUI_Message_CaptionStr = param_MessageInfo.CaptionStr;
+			gUI_Message_MessageStr = param_MessageInfo.MessageStr;
+			gUI_Message_ResultStr = param_MessageInfo.ResultMsg;
+			gUI_Message_TotalPrinters = param_MessageInfo.TotalPrinters;
+			gUI_Message_UpdatedPrinters = param_MessageInfo.UpdatedPrinters;
+			gUI_Message_MsgType = param_MessageInfo.MsgType;
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && components != null)
@@ -313,6 +323,7 @@ namespace BrateMex
 					this.UI_ProgressMsgLabel.Text = gUI_Message_MessageStr;
                     // With OK disabled, the progress view has no way to be closed from this form.
                     this.UI_OkButton.Enabled = false;
+                    UI_ProgressTimer_Handler("Start");
 					Application.DoEvents();
 
 					this.MainTabControl.SelectedTab = this.ProgressTabPage;
