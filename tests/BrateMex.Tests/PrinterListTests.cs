@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using System.Threading;
+using ModuleSupport;
+using Xunit;
+
+namespace BrateMex.Tests;
+
+public class PrinterListTests
+{
+	[Fact]
+	public void PluggingAndUnpluggingUpdatesTheListButNotDuringAnUpdate()
+	{
+		using Rig rig = new Rig("SN0001", "SN0002");
+		rig.Open();
+		rig.Plug("SN0003");
+		Assert.True(Rig.WaitUntil(() => rig.Items("SupportedPrinterCheckedListBox").Length == 3, 5));
+		rig.Unplug("SN0001");
+		Assert.True(Rig.WaitUntil(() => string.Join(" ", rig.Items("SupportedPrinterCheckedListBox")) == "SN0002 SN0003", 5));
+		rig.SetField("g_BlockUsbEnumeration", 1);
+		rig.Plug("SN0004");
+		Rig.WaitUntil(() => false, 2);
+		Assert.Equal(new[] { "SN0002", "SN0003" }, rig.Items("SupportedPrinterCheckedListBox"));
+	}
+
+	public class Probe : MarshalByRefObject
+	{
+		public void Register(string log)
+		{
+			ModuleUninitializer._ModuleUninitializer.AddHandler((sender, e) => File.AppendAllText(log, "first "));
+			ModuleUninitializer._ModuleUninitializer.AddHandler((sender, e) => File.AppendAllText(log, "second "));
+		}
+	}
+
+	[Fact]
+	public void UninitializerRunsTheHandlersLastAddedFirstWhenTheirDomainUnloads()
+	{
+		string log = Path.GetTempFileName();
+		AppDomain domain = AppDomain.CreateDomain("probe", null, AppDomain.CurrentDomain.SetupInformation);
+		Probe probe = (Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName);
+		probe.Register(log);
+		Assert.Equal("", File.ReadAllText(log));
+		AppDomain.Unload(domain);
+		Assert.Equal("second first ", File.ReadAllText(log));
+		File.Delete(log);
+	}
+}
