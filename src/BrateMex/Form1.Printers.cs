@@ -17,17 +17,17 @@ public partial class Form1
 	/// </summary>
 	private object App_ShowUIMessage_Handler(int param_MsgType, string param_MessageStr, int param_UpdatedPrinters, int param_TotalPrinters)
 	{
-		UI_MessageInfo param_MessageInfo = default(UI_MessageInfo);
-		param_MessageInfo.CaptionStr = Text;
-		param_MessageInfo.MessageStr = param_MessageStr;
+		UI_MessageInfo uI_MessageInfo = default(UI_MessageInfo);
+		uI_MessageInfo.CaptionStr = Text;
+		uI_MessageInfo.MessageStr = param_MessageStr;
 		if (param_MsgType == 3)
 		{
-			param_MessageInfo.ResultMsg = gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_PrintersUpdated");
+			uI_MessageInfo.ResultMsg = gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_PrintersUpdated");
 		}
-		param_MessageInfo.TotalPrinters = param_TotalPrinters;
-		param_MessageInfo.UpdatedPrinters = param_UpdatedPrinters;
-		param_MessageInfo.MsgType = param_MsgType;
-		UI_Message uI_Message = new UI_Message(param_MessageInfo);
+		uI_MessageInfo.TotalPrinters = param_TotalPrinters;
+		uI_MessageInfo.UpdatedPrinters = param_UpdatedPrinters;
+		uI_MessageInfo.MsgType = param_MsgType;
+		UI_Message uI_Message = new UI_Message(uI_MessageInfo);
 		if (param_MsgType == 2)
 		{
 			return uI_Message;
@@ -82,7 +82,7 @@ public partial class Form1
 			// Device changes leave the printer list alone until the run is over.
 			g_BlockUsbEnumeration = 1;
 			MainTabControl.SelectedTab = ProgressTabPage;
-			object param_FormHandle = App_ShowUIMessage_Handler(2, "", 0, 0);
+			object obj = App_ShowUIMessage_Handler(2, "", 0, 0);
 			// A copy, since the window keeps answering clicks on the list during the run.
 			int[] array = new int[count];
 			SupportedPrinterCheckedListBox.CheckedIndices.CopyTo(array, 0);
@@ -92,7 +92,7 @@ public partial class Form1
 				string text = SupportedPrinterCheckedListBox.Items[checkedIndex].ToString();
 				FDUPrinterListBox.Items.Add(text);
 				// Each step runs only when the one before succeeded.
-				App_UpdateProgressStep(param_FormHandle, text, "StrRes_Step1");
+				App_UpdateProgressStep(obj, text, "StrRes_Step1");
 				bool flag = Module1.Lib_OpenConnection(Module1.Lib_FindPrinter(text, Module1.PRODUCT_ID_NORMAL_MODE)) != 0;
 				if (flag)
 				{
@@ -102,13 +102,13 @@ public partial class Form1
 				}
 				if (flag)
 				{
-					App_UpdateProgressStep(param_FormHandle, text, "StrRes_Step2");
+					App_UpdateProgressStep(obj, text, "StrRes_Step2");
 					App_RunBGWorker(SendFhxBGWorker, checkedIndex);
 					flag = gUSBErrorCode == 0;
 				}
 				if (flag)
 				{
-					App_UpdateProgressStep(param_FormHandle, text, "StrRes_Step3");
+					App_UpdateProgressStep(obj, text, "StrRes_Step3");
 					App_RunBGWorker(FlashBGWorker, null);
 					flag = Module1.gFlashUpdateStatus == 1;
 				}
@@ -119,7 +119,7 @@ public partial class Form1
 				}
 				FDUStatusListBox.Items.Add(gLangResourceManager[gLanguageImageListIndex].GetString(flag ? "StrRes_Updated" : "StrRes_Failed"));
 			}
-			((UI_Message)param_FormHandle).Close();
+			((UI_Message)obj).Close();
 			App_ShowUIMessage_Handler(3, gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_UpdateDone"), num, count);
 			AppCloseButton.Enabled = true;
 			g_BlockUsbEnumeration = 0;
