@@ -132,17 +132,22 @@ internal static unsafe partial class Module1
 		{
 			return 0;
 		}
-		void* ptr;
-		fixed (char* lpFileName = param_DevicePath)
-		{
-			ptr = CreateFileW(lpFileName, GENERIC_READ_WRITE, FILE_SHARE_READ_WRITE, null, OPEN_EXISTING, 0u, null);
-		}
-		if (new IntPtr(ptr) == new IntPtr(-1))
+		SafeFileHandle safeFileHandle = Lib_OpenDevice(param_DevicePath, GENERIC_READ_WRITE);
+		if (safeFileHandle.IsInvalid)
 		{
 			return 0;
 		}
-		gConnectionStream = new FileStream(new SafeFileHandle(new IntPtr(ptr), ownsHandle: true), FileAccess.ReadWrite);
+		gConnectionStream = new FileStream(safeFileHandle, FileAccess.ReadWrite);
 		return 1;
+	}
+
+	// Opens an existing device path; the handle is invalid when the device is not there.
+	private static SafeFileHandle Lib_OpenDevice(string param_DevicePath, uint param_DesiredAccess)
+	{
+		fixed (char* lpFileName = param_DevicePath)
+		{
+			return new SafeFileHandle(new IntPtr(CreateFileW(lpFileName, param_DesiredAccess, FILE_SHARE_READ_WRITE, null, OPEN_EXISTING, 0u, null)), ownsHandle: true);
+		}
 	}
 
 	internal static void Lib_CloseConnection()
@@ -165,17 +170,8 @@ internal static unsafe partial class Module1
 		{
 			return 0;
 		}
-		void* ptr;
-		fixed (char* lpFileName = gConnectionPathStr)
-		{
-			ptr = CreateFileW(lpFileName, 0u, FILE_SHARE_READ_WRITE, null, OPEN_EXISTING, 0u, null);
-		}
-		if (new IntPtr(ptr) == new IntPtr(-1))
-		{
-			return 0;
-		}
-		new SafeFileHandle(new IntPtr(ptr), ownsHandle: true).Close();
-		return 1;
+		using SafeFileHandle safeFileHandle = Lib_OpenDevice(gConnectionPathStr, 0u);
+		return (!safeFileHandle.IsInvalid) ? 1 : 0;
 	}
 
 	/// <summary>
