@@ -90,6 +90,15 @@ internal sealed class Rig : IDisposable
 
 	public T Get<T>(string name) where T : Control => (T)Form.Controls.Find(name, true)[0];
 
+	public void TickAll()
+	{
+		CheckedListBox list = Get<CheckedListBox>("SupportedPrinterCheckedListBox");
+		for (int i = 0; i < list.Items.Count; i++)
+		{
+			list.SetItemChecked(i, true);
+		}
+	}
+
 	public object Field(string name) => typeof(Form1).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form);
 
 	public void SetField(string name, object value) => typeof(Form1).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Form, value);

@@ -11,9 +11,7 @@ public class UpdateTests
 	{
 		using Rig rig = new Rig("SN0001", "SN0002");
 		rig.Open();
-		CheckedListBox list = rig.Get<CheckedListBox>("SupportedPrinterCheckedListBox");
-		list.SetItemChecked(0, true);
-		list.SetItemChecked(1, true);
+		rig.TickAll();
 		rig.Get<Button>("StartButton").PerformClick();
 		Assert.Equal(new[] { "[2/2]  " + Rig.Lang("DE", "StrRes_PrintersUpdated") + " tick" }, rig.Dialogs);
 		Assert.True(rig.LongestProgressBar > 1);
@@ -42,9 +40,7 @@ public class UpdateTests
 	{
 		using Rig rig = new Rig("SN0001", "SN0002");
 		rig.Open();
-		CheckedListBox list = rig.Get<CheckedListBox>("SupportedPrinterCheckedListBox");
-		list.SetItemChecked(0, true);
-		list.SetItemChecked(1, true);
+		rig.TickAll();
 		rig.Unplug("SN0001");
 		rig.Get<Button>("StartButton").PerformClick();
 		Assert.Equal(new[] { "[1/2]  " + Rig.Lang("DE", "StrRes_PrintersUpdated") + " cross" }, rig.Dialogs);
