@@ -82,10 +82,11 @@ public partial class Form1
 			// Device changes leave the printer list alone until the run is over.
 			g_BlockUsbEnumeration = 1;
 			MainTabControl.SelectedTab = ProgressTabPage;
-			object obj = App_ShowUIMessage_Handler(2, "", 0, 0);
 			// A copy, since the window keeps answering clicks on the list during the run.
 			int[] array = new int[count];
 			SupportedPrinterCheckedListBox.CheckedIndices.CopyTo(array, 0);
+			// Its Load shows the message it is made with, so that is the first printer's first step.
+			object obj = App_ShowUIMessage_Handler(2, SupportedPrinterCheckedListBox.Items[array[0]] + "\n" + gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_Step1"), 0, 0);
 			int num = 0;
 			foreach (int checkedIndex in array)
 			{

@@ -26,6 +26,8 @@ internal sealed class Rig : IDisposable
 
 	public int LongestProgressBar;
 
+	public string FirstProgressText;
+
 	public Form1 Form;
 
 	private readonly Dictionary<string, Process> printers = new Dictionary<string, Process>();
@@ -121,7 +123,7 @@ internal sealed class Rig : IDisposable
 	}
 
 	// A message (type 1) is recorded as its text, a result (3) as "[u/t]  line tick|cross", each once
-	// its view is up; then OK closes it. Of the progress view (2) the longest bar is kept.
+	// its view is up; then OK closes it. Of the progress view (2) the longest bar and the first text are kept.
 	private void ReadDialogs()
 	{
 		foreach (UI_Message dialog in Application.OpenForms.OfType<UI_Message>().Where(form => form.Visible).ToArray())
@@ -132,6 +134,7 @@ internal sealed class Rig : IDisposable
 			if (type == 2)
 			{
 				LongestProgressBar = Math.Max(LongestProgressBar, Part("UI_ProgressBarLabel").Text.Length);
+				FirstProgressText ??= Part("UI_ProgressMsgLabel").Text;
 			}
 			else if (type == 1 && page == "MessageTabPage")
 			{

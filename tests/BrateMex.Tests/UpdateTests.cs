@@ -15,6 +15,7 @@ public class UpdateTests
 		rig.Get<Button>("StartButton").PerformClick();
 		Assert.Equal(new[] { "[2/2]  " + Rig.Lang("DE", "StrRes_PrintersUpdated") + " tick" }, rig.Dialogs);
 		Assert.True(rig.LongestProgressBar > 1);
+		Assert.Equal("SN0001\n" + Rig.Lang("DE", "StrRes_Step1"), rig.FirstProgressText);
 		Assert.Equal(new[] { "SN0001", "SN0002" }, rig.Items("FDUPrinterListBox"));
 		Assert.Equal(new[] { Rig.Lang("DE", "StrRes_Updated"), Rig.Lang("DE", "StrRes_Updated") }, rig.Items("FDUStatusListBox"));
 		Assert.Equal(Rig.Firmware(), File.ReadAllBytes(Path.Combine(rig.Folder, "SN0001.fhx")));
