@@ -85,15 +85,14 @@ public partial class Form1
 			// A copy, since the window keeps answering clicks on the list during the run.
 			int[] array = new int[count];
 			SupportedPrinterCheckedListBox.CheckedIndices.CopyTo(array, 0);
-			// Its Load shows the message it is made with, so that is the first printer's first step.
-			object obj = App_ShowUIMessage_Handler(2, SupportedPrinterCheckedListBox.Items[array[0]] + "\n" + gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_Step1"), 0, 0);
+			object obj = null;
 			int num = 0;
 			foreach (int checkedIndex in array)
 			{
 				string text = SupportedPrinterCheckedListBox.Items[checkedIndex].ToString();
 				FDUPrinterListBox.Items.Add(text);
 				// Each step runs only when the one before succeeded.
-				App_UpdateProgressStep(obj, text, "StrRes_Step1");
+				App_UpdateProgressStep(ref obj, text, "StrRes_Step1");
 				bool flag = Module1.Lib_OpenConnection(Module1.Lib_FindPrinter(text, Module1.PRODUCT_ID_NORMAL_MODE)) != 0;
 				if (flag)
 				{
@@ -103,13 +102,13 @@ public partial class Form1
 				}
 				if (flag)
 				{
-					App_UpdateProgressStep(obj, text, "StrRes_Step2");
+					App_UpdateProgressStep(ref obj, text, "StrRes_Step2");
 					App_RunBGWorker(SendFhxBGWorker, checkedIndex);
 					flag = gUSBErrorCode == 0;
 				}
 				if (flag)
 				{
-					App_UpdateProgressStep(obj, text, "StrRes_Step3");
+					App_UpdateProgressStep(ref obj, text, "StrRes_Step3");
 					App_RunBGWorker(FlashBGWorker, null);
 					flag = Module1.gFlashUpdateStatus == 1;
 				}
@@ -132,10 +131,16 @@ public partial class Form1
 		}
 	}
 
-	private void App_UpdateProgressStep(object param_FormHandle, string param_SerialNumStr, string param_StepResName)
+	/// <summary>
+	/// The progress dialog is made at the first step, with that step's text: its Load shows the
+	/// message it is made with.
+	/// </summary>
+	private void App_UpdateProgressStep(ref object param_FormHandle, string param_SerialNumStr, string param_StepResName)
 	{
 		Progress_UpdateStepsLabel.Text = gLangResourceManager[gLanguageImageListIndex].GetString(param_StepResName);
-		App_UpdateUIProgress(param_FormHandle, param_SerialNumStr + "\n" + Progress_UpdateStepsLabel.Text);
+		string text = param_SerialNumStr + "\n" + Progress_UpdateStepsLabel.Text;
+		param_FormHandle ??= App_ShowUIMessage_Handler(2, text, 0, 0);
+		App_UpdateUIProgress(param_FormHandle, text);
 	}
 
 	/// <summary>
