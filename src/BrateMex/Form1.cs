@@ -698,13 +698,16 @@ public partial class Form1 : Form
 			{
 				App_EnumerateSupportedPrintersInIdleMode();
 			}
-			// Reset only after enumeration returns, so device-change messages arriving during
-			// enumeration are ignored.
-			gUSBPnPDetected = 0;
 		}
 		catch (Exception ex)
 		{
 			App_ShowUIMessage_Handler(1, ex.Message, 0, 0);
+		}
+		finally
+		{
+			// Reset only after enumeration returns or fails, so device-change messages arriving
+			// during enumeration are ignored.
+			gUSBPnPDetected = 0;
 		}
 	}
 

@@ -17,10 +17,17 @@ public class PrinterListTests
 		Assert.True(Rig.WaitUntil(() => rig.Items("SupportedPrinterCheckedListBox").Length == 3, 5));
 		rig.Unplug("SN0001");
 		Assert.True(Rig.WaitUntil(() => string.Join(" ", rig.Items("SupportedPrinterCheckedListBox")) == "SN0002 SN0003", 5));
+		// A device path with no serial field makes one enumeration fail with a message; later changes still count.
+		string noSerial = Path.Combine(rig.Folder, "vid_0e2f&pid_4200#{28d78fad-5a12-11d1-ae5b-0000f803a8c2}");
+		File.WriteAllText(noSerial, "");
+		Assert.True(Rig.WaitUntil(() => rig.Dialogs.Count == 1, 5));
+		File.Delete(noSerial);
+		rig.Unplug("SN0003");
+		Assert.True(Rig.WaitUntil(() => string.Join(" ", rig.Items("SupportedPrinterCheckedListBox")) == "SN0002", 5));
 		rig.SetField("g_BlockUsbEnumeration", 1);
 		rig.Plug("SN0004");
 		Rig.WaitUntil(() => false, 2);
-		Assert.Equal(new[] { "SN0002", "SN0003" }, rig.Items("SupportedPrinterCheckedListBox"));
+		Assert.Equal(new[] { "SN0002" }, rig.Items("SupportedPrinterCheckedListBox"));
 	}
 
 	public class Probe : MarshalByRefObject
