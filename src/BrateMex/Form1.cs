@@ -1,15 +1,10 @@
 using System;
 using System.Drawing;
-using System.Drawing.Design;
 using System.ComponentModel;
 using System.IO;
-using System.IO.Ports;
-using System.Runtime.InteropServices.ComTypes;
-using System.Runtime.CompilerServices;
 using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
-using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
 
 namespace BrateMex;
