@@ -708,9 +708,9 @@ public partial class Form1 : Form
 
 	private void App_Form1Load_Handler()
 	{
-		string text3 = "";
+		string buildNumStr = "";
 		// Cleared so the first App_ChangeLanguage call adds no build suffix to the title.
-		gFhxBuildNumStr = text3;
+		gFhxBuildNumStr = buildNumStr;
 		try
 		{
 			MainTabControl.Appearance = TabAppearance.Buttons;
@@ -725,10 +725,9 @@ public partial class Form1 : Form
 			// must exist before that call too.
 			App_SelectDefaultLanguage();
 			LangButton.BackgroundImage = LangImageList.Images[gLanguageImageListIndex];
-			int count = LangImageList.Images.Count;
 			// Slots follow the LangImageList key order: 0 EN, 1 DE, 2 ES, 3 FR. Any extra image
 			// would leave a null slot, and selecting it throws inside App_ChangeLanguage.
-			gLangResourceManager = new ResourceManager[count];
+			gLangResourceManager = new ResourceManager[LangImageList.Images.Count];
 			gLangResourceManager[0] = new ResourceManager(Assembly.GetExecutingAssembly().GetName().Name + ".EN", Assembly.GetExecutingAssembly());
 			gLangResourceManager[1] = new ResourceManager(Assembly.GetExecutingAssembly().GetName().Name + ".DE", Assembly.GetExecutingAssembly());
 			gLangResourceManager[2] = new ResourceManager(Assembly.GetExecutingAssembly().GetName().Name + ".ES", Assembly.GetExecutingAssembly());
@@ -737,23 +736,21 @@ public partial class Form1 : Form
 			Application.DoEvents();
 			App_USBEvent_Handler();
 			// Returning 0 closes the form before it is shown. The build number comes back through
-			// text3; empty is shown as "?".
-			if (App_IsCorrectFlashFile(ref text3) == 0)
+			// buildNumStr; empty is shown as "?".
+			if (App_IsCorrectFlashFile(ref buildNumStr) == 0)
 			{
 				Close();
 				return;
 			}
-			if (!string.IsNullOrEmpty(text3))
+			if (!string.IsNullOrEmpty(buildNumStr))
 			{
-				string text5 = "   [Build: " + text3 + "]";
-				gFhxBuildNumStr = text5;
-				FDUProductNameLabel.Text = FDUProductNameLabel.Text + text5;
+				gFhxBuildNumStr = "   [Build: " + buildNumStr + "]";
+				FDUProductNameLabel.Text = FDUProductNameLabel.Text + gFhxBuildNumStr;
 			}
 			else
 			{
-				string text6 = "   [Build: ?]";
-				gFhxBuildNumStr = text6;
-				FDUProductNameLabel.Text = FDUProductNameLabel.Text + text6;
+				gFhxBuildNumStr = "   [Build: ?]";
+				FDUProductNameLabel.Text = FDUProductNameLabel.Text + gFhxBuildNumStr;
 			}
 		}
 		catch (Exception ex)
@@ -765,10 +762,8 @@ public partial class Form1 : Form
 	private void App_FormMouseDown_Handler(MouseEventArgs e)
 	{
 		gFormMoveActivated = true;
-		Point location = Location;
-		gFormLocation = location;
-		Point location2 = e.Location;
-		gMouseStartLocation = location2;
+		gFormLocation = Location;
+		gMouseStartLocation = e.Location;
 	}
 
 	private void App_FormMouseMove_Handler(MouseEventArgs e)
@@ -798,8 +793,7 @@ public partial class Form1 : Form
 		{
 			// Cycles through all flags, wrapping to 0 after the last.
 			gLanguageImageListIndex++;
-			int count = LangImageList.Images.Count;
-			if (gLanguageImageListIndex >= count)
+			if (gLanguageImageListIndex >= LangImageList.Images.Count)
 			{
 				gLanguageImageListIndex = 0;
 			}
@@ -837,10 +831,9 @@ public partial class Form1 : Form
 	{
 		// The file is written to the current working directory, overwriting any earlier copy, and
 		// then opened with the shell's handler for .txt.
-		string text = "ZENDANEX ILP4200";
-		text = text + "-ReleaseNotes.txt";
-		File.WriteAllText(text, "Firmware Release Notes: Label Printer\n ========================= \n Build_017_2631A / Build_023_2631A: Rev 213 \n -> Defect fix: Manual unload 'roll too long' message reset in toolbox \n ------------------------ \n Build 2627B: Rev 212 \n -> Ink saturation definition: \n (a) High = 80%, Medium = 60%, Low = 40%  of max\n (b) Ink saturation reduction based on print quality \n      - Best = No change \n      - Normal = Best - 10% \n      - Draft = Best - 20% \n -> Print speed improvements [Use fast mode in toolbox for actual firmware speeds] \n -> Defect fixes:  \n (a) When printed label is waiting at the peeler edge for peel using foot-pedal, if top cover is opened, \n      printer automatically cancels the job and label stays at peeler edge. \n      User has to peel and re-position using toolbox \n (b) Gap sensor failure workaround: If gap sensor fails, in re-position sequence from output, \n       printer stays in a loop trying to find next edge. Allow to cancel in this case. \n ------------------------ \n Build 2624B: Rev 209 \n -> Color saturation fix for inconsistencies in different print modes [Base firmware]  \n ------------------------ \n Build 2620B: Rev 209 \n -> PQ improvement for top edge for all paper types [Base firmware] \n ------------------------ \n Build 2617B: Rev 209A \n ------------------------ \n -> Paper type 6 now has 1/2/4 sweeps instead of 2/4/6 [Base firmware] \n -> Changes in overlay (Removed an alternative printmodes definition set)  [Base firmware] \n ------------------------ \n Build 2617B: Rev 209 \n ------------------------ \n -> Branch 023: Contains new print-modes and colormaps (total 15 paper types) \n - IMPORTANT: Use driver version that supports these new 15 paper types. \n                     Old driver paper types are not compatible with new paper types \n ------------------------\n Build 2609A: Rev 209 \n ------------------------ \n -> Defect fix: random horizontal shift on label shorter than 33mm \n     - Revisit: Corner cases \n ------------------------\n Build 2605B: Rev 204 \n ------------------------ \n -> Defect fix: Form feed {Std. SKU} \n ------------------------\n Build 2551A: Rev 202 \n -------------------------\n -> Defect fix: Blackmark first edge detection issue (hardware) \n     - Skip first label after new roll load \n -> Improvement: (Gap / BM : Reason BM detection failure) \n     - For standard SKU with tearbar, after removing printed label at output, do not move next label behind gap sensor. \n       Instead, keep it inside printzone and use previous triggered values for next edge detection \n -------------------------\n ");
-		System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(text) { UseShellExecute = true });
+		string fileName = "ZENDANEX ILP4200" + "-ReleaseNotes.txt";
+		File.WriteAllText(fileName, "Firmware Release Notes: Label Printer\n ========================= \n Build_017_2631A / Build_023_2631A: Rev 213 \n -> Defect fix: Manual unload 'roll too long' message reset in toolbox \n ------------------------ \n Build 2627B: Rev 212 \n -> Ink saturation definition: \n (a) High = 80%, Medium = 60%, Low = 40%  of max\n (b) Ink saturation reduction based on print quality \n      - Best = No change \n      - Normal = Best - 10% \n      - Draft = Best - 20% \n -> Print speed improvements [Use fast mode in toolbox for actual firmware speeds] \n -> Defect fixes:  \n (a) When printed label is waiting at the peeler edge for peel using foot-pedal, if top cover is opened, \n      printer automatically cancels the job and label stays at peeler edge. \n      User has to peel and re-position using toolbox \n (b) Gap sensor failure workaround: If gap sensor fails, in re-position sequence from output, \n       printer stays in a loop trying to find next edge. Allow to cancel in this case. \n ------------------------ \n Build 2624B: Rev 209 \n -> Color saturation fix for inconsistencies in different print modes [Base firmware]  \n ------------------------ \n Build 2620B: Rev 209 \n -> PQ improvement for top edge for all paper types [Base firmware] \n ------------------------ \n Build 2617B: Rev 209A \n ------------------------ \n -> Paper type 6 now has 1/2/4 sweeps instead of 2/4/6 [Base firmware] \n -> Changes in overlay (Removed an alternative printmodes definition set)  [Base firmware] \n ------------------------ \n Build 2617B: Rev 209 \n ------------------------ \n -> Branch 023: Contains new print-modes and colormaps (total 15 paper types) \n - IMPORTANT: Use driver version that supports these new 15 paper types. \n                     Old driver paper types are not compatible with new paper types \n ------------------------\n Build 2609A: Rev 209 \n ------------------------ \n -> Defect fix: random horizontal shift on label shorter than 33mm \n     - Revisit: Corner cases \n ------------------------\n Build 2605B: Rev 204 \n ------------------------ \n -> Defect fix: Form feed {Std. SKU} \n ------------------------\n Build 2551A: Rev 202 \n -------------------------\n -> Defect fix: Blackmark first edge detection issue (hardware) \n     - Skip first label after new roll load \n -> Improvement: (Gap / BM : Reason BM detection failure) \n     - For standard SKU with tearbar, after removing printed label at output, do not move next label behind gap sensor. \n       Instead, keep it inside printzone and use previous triggered values for next edge detection \n -------------------------\n ");
+		System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(fileName) { UseShellExecute = true });
 	}
 
 	/// <summary>
