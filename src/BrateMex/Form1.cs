@@ -771,11 +771,11 @@ public partial class Form1 : Form
 		// The offset is measured in label coordinates. Since the label moves with the form, each
 		// event adds only the step since the last one. Example: pressed at (100,20), now at
 		// (110,25), the form moves by (10,5).
-		int num = e.X - gMouseStartLocation.X;
-		int num2 = e.Y - gMouseStartLocation.Y;
+		int offsetX = e.X - gMouseStartLocation.X;
+		int offsetY = e.Y - gMouseStartLocation.Y;
 		if (gFormMoveActivated)
 		{
-			Point point = new Point(gFormLocation.X + num, gFormLocation.Y + num2);
+			Point point = new Point(gFormLocation.X + offsetX, gFormLocation.Y + offsetY);
 			Location = point;
 			gFormLocation = point;
 			Application.DoEvents();
@@ -813,12 +813,12 @@ public partial class Form1 : Form
 		{
 			// The handle must be a UI_Message. Anything else throws here and is reported in a
 			// message box instead.
-			UI_Message obj = (UI_Message)param_FormHandle;
-			obj.UI_IFCUpdateProgressMessage(param_MessageStr);
-			obj.TopMost = true;
-			if (!obj.Visible)
+			UI_Message progressDialog = (UI_Message)param_FormHandle;
+			progressDialog.UI_IFCUpdateProgressMessage(param_MessageStr);
+			progressDialog.TopMost = true;
+			if (!progressDialog.Visible)
 			{
-				obj.Show();
+				progressDialog.Show();
 			}
 		}
 		catch (Exception ex)
@@ -846,26 +846,26 @@ public partial class Form1 : Form
 		FileStream fileStream = null;
 		try
 		{
-			int num = 0;
+			int copied = 0;
 			if (!string.IsNullOrEmpty(param_ManifestResourceName))
 			{
 				// GENERIC_WRITE, no sharing and OPEN_EXISTING, so the call fails if another
 				// process holds the device. -1 is INVALID_HANDLE_VALUE.
-				void* ptr = Module1.CreateFileW(pUsbPathStrW, 1073741824u, 0u, null, 3u, 0u, null);
-				if (new IntPtr(ptr) != new IntPtr(-1))
+				void* handle = Module1.CreateFileW(pUsbPathStrW, 1073741824u, 0u, null, 3u, 0u, null);
+				if (new IntPtr(handle) != new IntPtr(-1))
 				{
 					// The SafeFileHandle owns the raw handle from here on, and closing the
 					// FileStream releases it.
-					SafeFileHandle val = new SafeFileHandle(new IntPtr(ptr), ownsHandle: true);
-					if (!val.IsInvalid)
+					SafeFileHandle safeFileHandle = new SafeFileHandle(new IntPtr(handle), ownsHandle: true);
+					if (!safeFileHandle.IsInvalid)
 					{
-						fileStream = new FileStream(val, FileAccess.ReadWrite);
+						fileStream = new FileStream(safeFileHandle, FileAccess.ReadWrite);
 						stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(param_ManifestResourceName);
 						if (stream != null)
 						{
 							stream.CopyTo(fileStream);
 							fileStream.Flush();
-							num = 1;
+							copied = 1;
 						}
 					}
 				}
@@ -878,7 +878,7 @@ public partial class Form1 : Form
 					fileStream.Close();
 				}
 			}
-			return num;
+			return copied;
 		}
 		catch (Exception ex)
 		{
@@ -901,12 +901,12 @@ public partial class Form1 : Form
 	/// </summary>
 	private void App_BGWorker_WaitForFlashUpdateDone()
 	{
-		int num = 0;
+		int updateStatus = 0;
 		Module1.gFlashUpdateStatus = 0;
-		uint num2 = Module1.GetTickCount();
+		uint startTickCount = Module1.GetTickCount();
 		if (Module1.Lib_IsConnectionValid() != 0)
 		{
-			uint num3;
+			uint elapsedSeconds;
 			do
 			{
 				Application.DoEvents();
@@ -914,19 +914,19 @@ public partial class Form1 : Form
 				uint tickCount = Module1.GetTickCount();
 				// Elapsed seconds, allowing for GetTickCount wrapping at 2^32 ms. Example: start
 				// 4294958000, now 9000 gives (4294967295 - 4294958000) / 1000 = 9 s.
-				num3 = ((tickCount < num2) ? ((uint.MaxValue - (num2 - tickCount)) / 1000) : ((tickCount - num2) / 1000));
+				elapsedSeconds = ((tickCount < startTickCount) ? ((uint.MaxValue - (startTickCount - tickCount)) / 1000) : ((tickCount - startTickCount) / 1000));
 			}
-			while (num3 <= 180 && Module1.Lib_IsConnectionValid() != 0);
+			while (elapsedSeconds <= 180 && Module1.Lib_IsConnectionValid() != 0);
 		}
 		if (Module1.Lib_IsConnectionValid() != 0)
 		{
-			num = 0;
+			updateStatus = 0;
 		}
 		else
 		{
-			num = 1;
+			updateStatus = 1;
 		}
-		Module1.gFlashUpdateStatus = num;
+		Module1.gFlashUpdateStatus = updateStatus;
 	}
 
 	private void App_Test()
@@ -947,14 +947,14 @@ public partial class Form1 : Form
 		}
 		if (Module1.Lib_IsConnectionValid() != 0)
 		{
-			uint tickCount = Module1.GetTickCount();
+			uint startTickCount = Module1.GetTickCount();
 			while (true)
 			{
 				Application.DoEvents();
 				System.Threading.Thread.Sleep(10000);
-				uint tickCount2 = Module1.GetTickCount();
-				uint num = ((tickCount2 < tickCount) ? ((uint.MaxValue - (tickCount - tickCount2)) / 1000) : ((tickCount2 - tickCount) / 1000));
-				if (num > 15 || Module1.Lib_IsConnectionValid() == 0)
+				uint tickCount = Module1.GetTickCount();
+				uint elapsedSeconds = ((tickCount < startTickCount) ? ((uint.MaxValue - (startTickCount - tickCount)) / 1000) : ((tickCount - startTickCount) / 1000));
+				if (elapsedSeconds > 15 || Module1.Lib_IsConnectionValid() == 0)
 				{
 					break;
 				}
@@ -971,31 +971,31 @@ public partial class Form1 : Form
 			// already be in gFhxBuildNumStr.
 			FDUProductNameLabel.Text = "ZENDANEX ILP4200" + " FDU" + gFhxBuildNumStr;
 			Text = FDUProductNameLabel.Text;
-			string text = "ZENDANEX ILP4200";
+			string productName = "ZENDANEX ILP4200";
 			// The first matching substring wins, and Contains is case-sensitive. So "norrifen"
 			// matches only lower case, and a name with several brand words takes the earliest
 			// branch.
-			if (text.Contains("ZENDANEX"))
+			if (productName.Contains("ZENDANEX"))
 			{
 				CopyrightLabel.Text = gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_Copyright_Zendanex");
 			}
-			else if (text.Contains("WELMETO"))
+			else if (productName.Contains("WELMETO"))
 			{
 				CopyrightLabel.Text = gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_Copyright_Welmeto");
 			}
-			else if (text.Contains("norrifen"))
+			else if (productName.Contains("norrifen"))
 			{
 				CopyrightLabel.Text = gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_Copyright_Norrifen");
 			}
-			else if (text.Contains("GET"))
+			else if (productName.Contains("GET"))
 			{
 				CopyrightLabel.Text = gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_Copyright_GET");
 			}
-			else if (text.Contains("REA"))
+			else if (productName.Contains("REA"))
 			{
 				CopyrightLabel.Text = gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_Copyright_REA");
 			}
-			else if (text.Contains("RENLABEX"))
+			else if (productName.Contains("RENLABEX"))
 			{
 				CopyrightLabel.Text = gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_Copyright_RENLABEX");
 			}
@@ -1022,25 +1022,25 @@ public partial class Form1 : Form
 	private void App_LoadProductLogo()
 	{
 		int imageIndex = 0;
-		string text = "ZENDANEX ILP4200";
+		string productName = "ZENDANEX ILP4200";
 		// The indices follow the IconImageList key order. With no match, index 0 is kept.
-		if (text.Contains("ZENDANEX"))
+		if (productName.Contains("ZENDANEX"))
 		{
 			imageIndex = 0;
 		}
-		else if (text.Contains("WELMETO"))
+		else if (productName.Contains("WELMETO"))
 		{
 			imageIndex = 1;
 		}
-		else if (text.Contains("norrifen"))
+		else if (productName.Contains("norrifen"))
 		{
 			imageIndex = 2;
 		}
-		else if (text.Contains("GET"))
+		else if (productName.Contains("GET"))
 		{
 			imageIndex = 3;
 		}
-		else if (text.Contains("RENLABEX"))
+		else if (productName.Contains("RENLABEX"))
 		{
 			imageIndex = 4;
 		}
@@ -1049,25 +1049,25 @@ public partial class Form1 : Form
 
 	private void App_SelectDefaultLanguage()
 	{
-		string text = "ZENDANEX ILP4200";
-		if (text.Contains("ZENDANEX"))
+		string productName = "ZENDANEX ILP4200";
+		if (productName.Contains("ZENDANEX"))
 		{
 			// Index 1 is DE in LangImageList.
 			gLanguageImageListIndex = 1;
 		}
-		else if (text.Contains("WELMETO"))
+		else if (productName.Contains("WELMETO"))
 		{
 			gLanguageImageListIndex = 0;
 		}
-		else if (text.Contains("norrifen"))
+		else if (productName.Contains("norrifen"))
 		{
 			gLanguageImageListIndex = 1;
 		}
-		else if (text.Contains("GET"))
+		else if (productName.Contains("GET"))
 		{
 			gLanguageImageListIndex = 0;
 		}
-		else if (text.Contains("RENLABEX"))
+		else if (productName.Contains("RENLABEX"))
 		{
 			gLanguageImageListIndex = 0;
 		}
@@ -1084,17 +1084,17 @@ public partial class Form1 : Form
 	/// </summary>
 	private unsafe void UI_CopyManagedStringToWcharArray(string param_ManagedStr, char* param_WcharArray)
 	{
-		int num = 0;
+		int index = 0;
 		int length = param_ManagedStr.Length;
 		if (0 < length)
 		{
 			do
 			{
-				param_WcharArray[num] = param_ManagedStr[num];
+				param_WcharArray[index] = param_ManagedStr[index];
 			}
-			while (++num < length);
+			while (++index < length);
 		}
-		param_WcharArray[num] = '\0';
+		param_WcharArray[index] = '\0';
 	}
 
 	protected override void WndProc(ref Message m)
