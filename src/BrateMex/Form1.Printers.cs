@@ -17,23 +17,23 @@ public partial class Form1
 	/// </summary>
 	private object App_ShowUIMessage_Handler(int param_MsgType, string param_MessageStr, int param_UpdatedPrinters, int param_TotalPrinters)
 	{
-		UI_MessageInfo uI_MessageInfo = default(UI_MessageInfo);
-		uI_MessageInfo.CaptionStr = Text;
-		uI_MessageInfo.MessageStr = param_MessageStr;
+		UI_MessageInfo messageInfo = default(UI_MessageInfo);
+		messageInfo.CaptionStr = Text;
+		messageInfo.MessageStr = param_MessageStr;
 		if (param_MsgType == 3)
 		{
-			uI_MessageInfo.ResultMsg = gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_PrintersUpdated");
+			messageInfo.ResultMsg = gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_PrintersUpdated");
 		}
-		uI_MessageInfo.TotalPrinters = param_TotalPrinters;
-		uI_MessageInfo.UpdatedPrinters = param_UpdatedPrinters;
-		uI_MessageInfo.MsgType = param_MsgType;
-		UI_Message uI_Message = new UI_Message(uI_MessageInfo);
+		messageInfo.TotalPrinters = param_TotalPrinters;
+		messageInfo.UpdatedPrinters = param_UpdatedPrinters;
+		messageInfo.MsgType = param_MsgType;
+		UI_Message messageForm = new UI_Message(messageInfo);
 		if (param_MsgType == 2)
 		{
-			return uI_Message;
+			return messageForm;
 		}
-		uI_Message.ShowDialog(this);
-		uI_Message.Dispose();
+		messageForm.ShowDialog(this);
+		messageForm.Dispose();
 		return null;
 	}
 
@@ -43,29 +43,29 @@ public partial class Form1
 	/// </summary>
 	private int App_IsCorrectFlashFile(ref string param_BuildNumStr)
 	{
-		string text = null;
+		string firstLine = null;
 		Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(gFhxResourceName);
 		if (manifestResourceStream != null)
 		{
 			using StreamReader streamReader = new StreamReader(manifestResourceStream);
-			text = streamReader.ReadLine();
+			firstLine = streamReader.ReadLine();
 		}
-		string text2 = "ZENDANEX ILP4200" + " ";
-		if (text == null || !text.StartsWith(text2, StringComparison.Ordinal))
+		string productPrefix = "ZENDANEX ILP4200" + " ";
+		if (firstLine == null || !firstLine.StartsWith(productPrefix, StringComparison.Ordinal))
 		{
 			App_ShowUIMessage_Handler(1, gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_FlashFileError"), 0, 0);
 			return 0;
 		}
-		param_BuildNumStr = text.Substring(text2.Length).Trim();
+		param_BuildNumStr = firstLine.Substring(productPrefix.Length).Trim();
 		return 1;
 	}
 
 	private void App_EnumerateSupportedPrintersInIdleMode()
 	{
 		SupportedPrinterCheckedListBox.Items.Clear();
-		foreach (string item in Module1.Lib_EnumeratePrinters(Module1.PRODUCT_ID_NORMAL_MODE))
+		foreach (string devicePath in Module1.Lib_EnumeratePrinters(Module1.PRODUCT_ID_NORMAL_MODE))
 		{
-			SupportedPrinterCheckedListBox.Items.Add(Module1.Lib_GetSerialNumber(item));
+			SupportedPrinterCheckedListBox.Items.Add(Module1.Lib_GetSerialNumber(devicePath));
 		}
 	}
 
@@ -83,44 +83,44 @@ public partial class Form1
 			g_BlockUsbEnumeration = 1;
 			MainTabControl.SelectedTab = ProgressTabPage;
 			// A copy, since the window keeps answering clicks on the list during the run.
-			int[] array = new int[count];
-			SupportedPrinterCheckedListBox.CheckedIndices.CopyTo(array, 0);
-			object obj = null;
-			int num = 0;
-			foreach (int checkedIndex in array)
+			int[] checkedIndices = new int[count];
+			SupportedPrinterCheckedListBox.CheckedIndices.CopyTo(checkedIndices, 0);
+			object progressDialog = null;
+			int updatedPrinters = 0;
+			foreach (int checkedIndex in checkedIndices)
 			{
-				string text = SupportedPrinterCheckedListBox.Items[checkedIndex].ToString();
-				FDUPrinterListBox.Items.Add(text);
+				string serialNumStr = SupportedPrinterCheckedListBox.Items[checkedIndex].ToString();
+				FDUPrinterListBox.Items.Add(serialNumStr);
 				// Each step runs only when the one before succeeded.
-				App_UpdateProgressStep(ref obj, text, "StrRes_Step1");
-				bool flag = Module1.Lib_OpenConnection(Module1.Lib_FindPrinter(text, Module1.PRODUCT_ID_NORMAL_MODE)) != 0;
-				if (flag)
+				App_UpdateProgressStep(ref progressDialog, serialNumStr, "StrRes_Step1");
+				bool succeeded = Module1.Lib_OpenConnection(Module1.Lib_FindPrinter(serialNumStr, Module1.PRODUCT_ID_NORMAL_MODE)) != 0;
+				if (succeeded)
 				{
 					Module1.gFlashModeStatus = 0;
 					App_RunBGWorker(SetFlashBGWorker, null);
-					flag = Module1.gFlashModeStatus == 1;
+					succeeded = Module1.gFlashModeStatus == 1;
 				}
-				if (flag)
+				if (succeeded)
 				{
-					App_UpdateProgressStep(ref obj, text, "StrRes_Step2");
+					App_UpdateProgressStep(ref progressDialog, serialNumStr, "StrRes_Step2");
 					App_RunBGWorker(SendFhxBGWorker, checkedIndex);
-					flag = gUSBErrorCode == 0;
+					succeeded = gUSBErrorCode == 0;
 				}
-				if (flag)
+				if (succeeded)
 				{
-					App_UpdateProgressStep(ref obj, text, "StrRes_Step3");
+					App_UpdateProgressStep(ref progressDialog, serialNumStr, "StrRes_Step3");
 					App_RunBGWorker(FlashBGWorker, null);
-					flag = Module1.gFlashUpdateStatus == 1;
+					succeeded = Module1.gFlashUpdateStatus == 1;
 				}
 				Module1.Lib_CloseConnection();
-				if (flag)
+				if (succeeded)
 				{
-					num++;
+					updatedPrinters++;
 				}
-				FDUStatusListBox.Items.Add(gLangResourceManager[gLanguageImageListIndex].GetString(flag ? "StrRes_Updated" : "StrRes_Failed"));
+				FDUStatusListBox.Items.Add(gLangResourceManager[gLanguageImageListIndex].GetString(succeeded ? "StrRes_Updated" : "StrRes_Failed"));
 			}
-			((UI_Message)obj).Close();
-			App_ShowUIMessage_Handler(3, gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_UpdateDone"), num, count);
+			((UI_Message)progressDialog).Close();
+			App_ShowUIMessage_Handler(3, gLangResourceManager[gLanguageImageListIndex].GetString("StrRes_UpdateDone"), updatedPrinters, count);
 			AppCloseButton.Enabled = true;
 			g_BlockUsbEnumeration = 0;
 			App_EnumerateSupportedPrintersInIdleMode();
@@ -138,9 +138,9 @@ public partial class Form1
 	private void App_UpdateProgressStep(ref object param_FormHandle, string param_SerialNumStr, string param_StepResName)
 	{
 		Progress_UpdateStepsLabel.Text = gLangResourceManager[gLanguageImageListIndex].GetString(param_StepResName);
-		string text = param_SerialNumStr + "\n" + Progress_UpdateStepsLabel.Text;
-		param_FormHandle ??= App_ShowUIMessage_Handler(2, text, 0, 0);
-		App_UpdateUIProgress(param_FormHandle, text);
+		string progressStr = param_SerialNumStr + "\n" + Progress_UpdateStepsLabel.Text;
+		param_FormHandle ??= App_ShowUIMessage_Handler(2, progressStr, 0, 0);
+		App_UpdateUIProgress(param_FormHandle, progressStr);
 	}
 
 	/// <summary>
@@ -163,27 +163,27 @@ public partial class Form1
 	private unsafe void App_BGWorker_SendFlashFile(int param_PrinterIndex)
 	{
 		gUSBErrorCode = 1;
-		string text = SupportedPrinterCheckedListBox.Items[param_PrinterIndex].ToString();
-		string text2 = Module1.Lib_FindPrinter(text, Module1.PRODUCT_ID_FLASH_MODE);
-		uint tickCount = Module1.GetTickCount();
+		string serialNumStr = SupportedPrinterCheckedListBox.Items[param_PrinterIndex].ToString();
+		string flashDevicePath = Module1.Lib_FindPrinter(serialNumStr, Module1.PRODUCT_ID_FLASH_MODE);
+		uint startTickCount = Module1.GetTickCount();
 		// Waits for the printer to come back in flash mode as long as the flash mode is waited for.
-		while (text2 == null)
+		while (flashDevicePath == null)
 		{
 			Application.DoEvents();
 			System.Threading.Thread.Sleep(1000);
-			uint tickCount2 = Module1.GetTickCount();
-			uint num = ((tickCount2 < tickCount) ? ((uint.MaxValue - (tickCount - tickCount2)) / 1000) : ((tickCount2 - tickCount) / 1000));
-			if (num > 15)
+			uint tickCount = Module1.GetTickCount();
+			uint elapsedSeconds = ((tickCount < startTickCount) ? ((uint.MaxValue - (startTickCount - tickCount)) / 1000) : ((tickCount - startTickCount) / 1000));
+			if (elapsedSeconds > 15)
 			{
 				return;
 			}
-			text2 = Module1.Lib_FindPrinter(text, Module1.PRODUCT_ID_FLASH_MODE);
+			flashDevicePath = Module1.Lib_FindPrinter(serialNumStr, Module1.PRODUCT_ID_FLASH_MODE);
 		}
-		char* ptr = stackalloc char[text2.Length + 1];
-		UI_CopyManagedStringToWcharArray(text2, ptr);
-		if (App_CopyFirmwareEmbeddedResourceToPrinter(gFhxResourceName, ptr) != 0)
+		char* pUsbPathStrW = stackalloc char[flashDevicePath.Length + 1];
+		UI_CopyManagedStringToWcharArray(flashDevicePath, pUsbPathStrW);
+		if (App_CopyFirmwareEmbeddedResourceToPrinter(gFhxResourceName, pUsbPathStrW) != 0)
 		{
-			Module1.Lib_OpenConnection(text2);
+			Module1.Lib_OpenConnection(flashDevicePath);
 			gUSBErrorCode = 0;
 		}
 	}

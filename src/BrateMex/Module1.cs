@@ -75,19 +75,19 @@ internal static unsafe partial class Module1
 				return list;
 			}
 			buffer = new char[length];
-			fixed (char* ptr = buffer)
+			fixed (char* pBuffer = buffer)
 			{
-				result = CM_Get_Device_Interface_ListW(&guid, null, ptr, length, CM_GET_DEVICE_INTERFACE_LIST_PRESENT);
+				result = CM_Get_Device_Interface_ListW(&guid, null, pBuffer, length, CM_GET_DEVICE_INTERFACE_LIST_PRESENT);
 			}
 		}
 		while (result == CR_BUFFER_SMALL);
 		if (result == CR_SUCCESS)
 		{
 			// The buffer holds NUL-terminated paths, closed by one more NUL.
-			string text = PRINTER_VENDOR_ID + "&" + param_ProductId + "#";
+			string hardwareIdStr = PRINTER_VENDOR_ID + "&" + param_ProductId + "#";
 			foreach (string path in new string(buffer).Split(new char[1], StringSplitOptions.RemoveEmptyEntries))
 			{
-				if (path.ToLowerInvariant().Contains(text))
+				if (path.ToLowerInvariant().Contains(hardwareIdStr))
 				{
 					list.Add(path);
 				}
