@@ -851,7 +851,7 @@ public partial class Form1 : Form
 			{
 				// GENERIC_WRITE, no sharing and OPEN_EXISTING, so the call fails if another
 				// process holds the device. -1 is INVALID_HANDLE_VALUE.
-				void* handle = Module1.CreateFileW(pUsbPathStrW, 1073741824u, 0u, null, 3u, 0u, null);
+				void* handle = Module1.CreateFileW(pUsbPathStrW, 1073741824u, 0u, null, Module1.OPEN_EXISTING, 0u, null);
 				if (new IntPtr(handle) != new IntPtr(-1))
 				{
 					// The SafeFileHandle owns the raw handle from here on, and closing the

@@ -35,7 +35,7 @@ internal static unsafe partial class Module1
 
 	private const uint FILE_SHARE_READ_WRITE = 3u;
 
-	private const uint OPEN_EXISTING = 3u;
+	internal const uint OPEN_EXISTING = 3u;
 
 	public static int gFlashModeStatus;
 
