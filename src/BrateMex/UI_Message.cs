@@ -368,7 +368,7 @@ namespace BrateMex
 			}
 			else if (param_Action.Equals("Run"))
 			{
-				int temp_len = this.UI_ProgressBarLabel.Text.ToString().Length;
+				int temp_len = this.UI_ProgressBarLabel.Text.Length;
 
 				// The bar grows one square per 300 ms tick up to 14 squares, then wraps back to
 				// one. A full cycle takes about 4.2 s.
